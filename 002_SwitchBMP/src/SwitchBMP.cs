@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.IO;
 using System.Collections.Generic;
-using Common;
 using DAL;
 
 namespace SwitchBMP
@@ -766,7 +765,7 @@ namespace SwitchBMP
                 }
                 else
                 {
-                    DAL.File.FileToList(ref l, imagesFile);
+                    DAL.File.FileToList(out l, imagesFile);
                     foreach (string s in l)
                     {
                         string text = s;
@@ -820,7 +819,7 @@ namespace SwitchBMP
                 else
                 {
                     l2.Clear();
-                    DAL.File.FileToList(ref l, FileC);
+                    DAL.File.FileToList(out l, FileC);
                     foreach (string s in l)
                     {
                         string text = s;
@@ -911,7 +910,7 @@ namespace SwitchBMP
                 foreach (string s in L)
                 {
                     List<String> l1 = new List<string>();
-                    DAL.File.FileToList(ref l1, ListDir[0] + "\\" + s);
+                    DAL.File.FileToList(out l1, ListDir[0] + "\\" + s);
                     for (int i = 0; i < l1.Count; i++)
                     {
                         if (i == 0)
@@ -957,8 +956,8 @@ namespace SwitchBMP
                 if (System.IO.File.Exists(Application.StartupPath + "\\Template\\images.h")
                     && System.IO.File.Exists(Application.StartupPath + "\\Template\\images.c"))
                 {
-                    DAL.File.FileToList(ref l3, Application.StartupPath + "\\Template\\images.h");
-                    DAL.File.FileToList(ref l2, Application.StartupPath + "\\Template\\images.c");
+                    DAL.File.FileToList(out l3, Application.StartupPath + "\\Template\\images.h");
+                    DAL.File.FileToList(out l2, Application.StartupPath + "\\Template\\images.c");
                 }
                 else
                 {
@@ -978,7 +977,7 @@ namespace SwitchBMP
                 }
                 else
                 {
-                    DAL.File.FileToList(ref l, localFile);
+                    DAL.File.FileToList(out l, localFile);
                     foreach (string s in l)
                     {
                         string[] sAry = s.Trim().Split(' ');
@@ -1049,7 +1048,7 @@ namespace SwitchBMP
                 }
                 else if (System.IO.File.Exists(localFile))
                 {
-                    DAL.File.FileToList(ref l, localFile);
+                    DAL.File.FileToList(out l, localFile);
                     // The first 32 bytes of PicData.bin are skipped before any image data.
                     BinaryReader objBinRead = new BinaryReader(new FileStream(PicFile, FileMode.Open));
                     objBinRead.ReadBytes(32);
