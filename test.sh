@@ -4,4 +4,4 @@ set -e
 cd "$(dirname "$0")"
 dotnet build SwitchBMP.slnx
 cd tests/bin/Debug
-MONO_IOMAP=all mono xunit.console.exe Tests.dll -noappdomain -parallel none -xml results.xml
+PATH="$PWD:$PATH" MONO_IOMAP=all mono xunit.console.exe Tests.dll -noappdomain -parallel none -xml results.xml

@@ -41,6 +41,16 @@ namespace Tests
             return dir;
         }
 
+        public static void Png(string path, int width, int height)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var image = new System.Drawing.Bitmap(width, height))
+            {
+                image.SetPixel(0, 0, System.Drawing.Color.FromArgb(255, 255, 0, 0));
+                image.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+        }
+
         public T Control<T>(string name) where T : class
         {
             return Form.Controls.Find(name, true)[0] as T;
@@ -100,6 +110,7 @@ namespace Tests
 
         public void Dispose()
         {
+            WaitFor(() => (int)Form.Invoke(new Func<int>(() => Application.OpenForms.Count)) == 1);
             Form.BeginInvoke(new Action(() => Form.Close()));
             WaitFor(() => !ui.IsAlive);
         }

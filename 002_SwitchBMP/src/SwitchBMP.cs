@@ -270,7 +270,7 @@ namespace SwitchBMP
                             paramFinaly = paramFinaly + " -n\"REPLACENAME\"   -fo" + ListModel[i];
                             if (ListComp[i] != "" && ListComp[i].Trim() != "无")
                             {
-                                paramFinaly += " -c无";
+                                paramFinaly += " -c" + ListComp[i];
                             }
 
                             list.Clear();
@@ -293,7 +293,7 @@ namespace SwitchBMP
                             // ReadToEnd blocks until the converter closes its output, so the files
                             // are converted one at a time.
                             Process p = new Process();
-                            p.StartInfo.FileName = "\"" + path + "\"";
+                            p.StartInfo.FileName = path;
                             try
                             {
                                 for (int j = 0; j < list.Count; j++)
@@ -345,7 +345,7 @@ namespace SwitchBMP
                         // HeadFile folder as its argument.
                         Process proc = new Process();
                         proc.StartInfo.FileName = "HtoBin.exe";
-                        proc.StartInfo.Arguments = CommonClass.SavePath + HeadFile;
+                        proc.StartInfo.Arguments = "\"" + CommonClass.SavePath + HeadFile + "\"";
                         proc.StartInfo.UseShellExecute = false;      //不使用shell启动
                         proc.StartInfo.RedirectStandardInput = true; //重定向标准输入字符串
                         proc.StartInfo.RedirectStandardOutput = true;//重定向标准输出字符串
