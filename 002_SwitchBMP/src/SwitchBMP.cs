@@ -559,11 +559,11 @@ namespace SwitchBMP
 
         /// <summary>
         /// Removes every dynamic row created by drops, using the indices 0 to DirIndex-1 that were
-        /// used in their names, then resets the counters. New rows start at DirY 100.
+        /// used in their names, then resets the counters. New rows start again at the first row's DirY 140.
         /// </summary>
         private void btmClear_Click(object sender, EventArgs e)
         {
-            DirY = 100;
+            DirY = 140;
             for (int i = 0; i < DirIndex; i++)
             {
                 RemoveControl("BMPDIR" + i.ToString());
