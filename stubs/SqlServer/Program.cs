@@ -81,7 +81,6 @@ namespace SqlServer
                                 break;
                             case 0x03: Rpc(r, w); break;
                             case 0x0E: TransactionRequest(r, w); break;
-                            case 0x06: WriteDone(w, Done, 0x20, 0, 0); break;
                             default: throw new NotSupportedException("TDS message type 0x" + type.ToString("X2"));
                         }
                     }
