@@ -215,7 +215,7 @@ namespace SqlServer
             {
                 List<char> seen = rows.Where(row => !(row[i] is DBNull)).Select(row => Kind(row[i])).Distinct().ToList();
                 kinds[i] = seen.Count == 1 ? seen[0] : 's';
-                if (kinds[i] == 'l' && rows.All(row => row[i] is DBNull || Math.Abs(Convert.ToInt64(row[i])) <= int.MaxValue))
+                if (kinds[i] == 'l' && rows.All(row => row[i] is DBNull || (Convert.ToInt64(row[i]) >= int.MinValue && Convert.ToInt64(row[i]) <= int.MaxValue)))
                     kinds[i] = 'i';
                 w.Write(0);
                 w.Write((ushort)1);
