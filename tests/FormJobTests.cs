@@ -110,8 +110,8 @@ namespace Tests
             using (var host = new FormHost("", ""))
             {
                 host.Drop(host.Form, root);
-                // Under Mono the Explorer launch after a logged error fails once the files are written.
-                Assert.ThrowsAny<Exception>(() => host.Menu("MenuUpdateRLE"));
+                // Returns once Explorer was started on the log folder and the box "Images 文件转换完毕" was closed.
+                host.Menu("MenuUpdateRLE");
             }
             string[] lines = System.IO.File.ReadAllLines(Path.Combine(root, "images.h"));
             Assert.Equal("// line 15", lines[14]);

@@ -879,8 +879,8 @@ namespace SwitchBMP
                     // the log folder.
                     if (RepeatNum > 0)
                     {
-                        System.Diagnostics.Process.Start("Explorer.exe", "/select,"
-                                + Application.StartupPath + "\\LOG\\");
+                        System.Diagnostics.Process.Start("Explorer.exe", "/select,\""
+                                + Application.StartupPath + "\\LOG\"");
                     }
                     MessageBox.Show("Images 文件转换完毕");
                 }
