@@ -15,7 +15,14 @@ namespace DALExample
         static void Main(string[] args)
         {
             SQL.ConnStr = "Data Source=127.0.0.1," + args[0] + ";Initial Catalog=Demo;User ID=sa;Password=any";
-            SQL.ExecuteNonQuery("CREATE TABLE notes (id INT, text TEXT)");
+            try
+            {
+                SQL.ExecuteNonQuery("CREATE TABLE notes (id INT, text TEXT)");
+            }
+            catch (Exception)
+            {
+                // A later run finds the table made by the first one.
+            }
             int id = Convert.ToInt32(SQL.ExecuteScalar("SELECT count(*) FROM notes")) + 1;
             SQL.ExecuteNonQuery("INSERT INTO notes (id, text) VALUES (@id, @text)", false,
                 new[] { new SqlParameter("@id", id), new SqlParameter("@text", "note " + id) });

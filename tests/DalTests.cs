@@ -49,7 +49,7 @@ namespace Tests
             DAL.Log.WriteLog("first");
             DAL.Log.WriteLog("second");
             DAL.Log.WriteText("plain", "named.txt");
-            string day = DateTime.Now.Year.ToString() + DateTime.Now.Month + DateTime.Now.Day + ".txt";
+            string day = DateTime.Now.ToString("yyyyMMdd") + ".txt";
             string[] log = System.IO.File.ReadAllLines(Path.Combine(DAL.Log.LocalPath, "LOG", day), Encoding.Unicode);
             Assert.Equal(2, log.Length);
             Assert.EndsWith("    second", log[1]);
@@ -69,7 +69,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WaterMarkDrawsEachOverlayAndMakesMagentaTransparent()
+        public void WaterMarkDrawsEachOverlayWithItsMagentaTransparent()
         {
             string dir = FormHost.NewDir();
             var body = new Bitmap(10, 10);
@@ -86,11 +86,14 @@ namespace Tests
                 new Picture.favoriteImage { imagePath = blue, x = 6, y = 5 }
             };
             var result = (Bitmap)Picture.generateWinterMark(body, places);
-            Assert.Equal(Color.Red.ToArgb(), result.GetPixel(2, 3).ToArgb());
-            Assert.Equal(Color.Blue.ToArgb(), result.GetPixel(7, 6).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), result.GetPixel(1, 2).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), result.GetPixel(6, 5).ToArgb());
             Assert.Equal(Color.White.ToArgb(), result.GetPixel(0, 0).ToArgb());
             Assert.Equal(Color.White.ToArgb(), result.GetPixel(3, 4).ToArgb());
-            Assert.Equal(0, result.GetPixel(9, 9).A);
+            // Each overlay's magenta corner lets the base show through; the base's own magenta stays.
+            Assert.Equal(Color.White.ToArgb(), result.GetPixel(2, 3).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), result.GetPixel(7, 6).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 0, 255).ToArgb(), result.GetPixel(9, 9).ToArgb());
         }
 
         static void Fill(string path, Color color)
@@ -98,6 +101,7 @@ namespace Tests
             using (var b = new Bitmap(2, 2))
             {
                 using (Graphics g = Graphics.FromImage(b)) g.Clear(color);
+                b.SetPixel(1, 1, Color.FromArgb(255, 0, 255));
                 b.Save(path, System.Drawing.Imaging.ImageFormat.Png);
             }
         }

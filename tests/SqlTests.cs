@@ -97,21 +97,24 @@ namespace Tests
             SQL.ExecuteNonQuery("CREATE TABLE moves (n INT)");
             SQL.ExecuteSqlTran(new[] { "INSERT INTO moves VALUES (@n)", "INSERT INTO moves VALUES (@n + 1)" }, false, P("@n", 1));
             Assert.Equal(2, SQL.ExecuteScalar("SELECT count(*) FROM moves"));
-            SQL.ExecuteSqlTran(new[] { "INSERT INTO moves VALUES (@n)", "INSERT INTO missing VALUES (@n)" }, false, P("@n", 5));
+            Assert.Throws<SqlException>(() => SQL.ExecuteSqlTran(new[] { "INSERT INTO moves VALUES (@n)", "INSERT INTO missing VALUES (@n)" }, false, P("@n", 5)));
             Assert.Equal(2, SQL.ExecuteScalar("SELECT count(*) FROM moves"));
         }
 
         [Fact]
-        public void ErrorPathsAsDocumented()
+        public void EveryFormReportsTheServersError()
         {
-            Assert.Equal(0, SQL.ExecuteNonQuery("DELETE FROM missing"));
-            Assert.Null(SQL.ExecuteScalar("SELECT * FROM missing"));
-            Assert.Empty(SQL.GetDataSet("SELECT * FROM missing").Tables);
-            Exception table = Assert.Throws<Exception>(() => SQL.GetDataTable("SELECT * FROM missing", false));
-            Assert.Contains("no such table: missing", table.Message);
-            Exception set = Assert.Throws<Exception>(() => SQL.GetDataSet("SELECT * FROM missing WHERE id = @id", false, P("@id", 1)));
-            Assert.Contains("no such table: missing", set.Message);
-            Assert.Throws<Exception>(() => SQL.ExecuteReader("SELECT * FROM missing"));
+            foreach (Func<object> call in new Func<object>[]
+            {
+                () => SQL.ExecuteNonQuery("DELETE FROM missing"),
+                () => SQL.ExecuteNonQuery("DELETE FROM missing WHERE id = @id", false, P("@id", 1)),
+                () => SQL.ExecuteScalar("SELECT * FROM missing"),
+                () => SQL.GetDataSet("SELECT * FROM missing"),
+                () => SQL.GetDataTable("SELECT * FROM missing", false),
+                () => SQL.GetDataSet("SELECT * FROM missing WHERE id = @id", false, P("@id", 1)),
+                () => SQL.ExecuteReader("SELECT * FROM missing")
+            })
+                Assert.Contains("no such table: missing", Assert.Throws<Exception>(call).Message);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace DAL
                         Result.Add(line);
                         line = sr.ReadLine();
                     }
-                    Result.Add(line);
+                    if (line != null) Result.Add(line);
                 }
             }
         }

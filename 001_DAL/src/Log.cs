@@ -68,7 +68,7 @@ namespace DAL
                     Directory.CreateDirectory(LocalPath + "\\LOG");
                 }
 
-                FileStream obj = new FileStream(LocalPath + "\\LOG\\" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + ".txt", FileMode.Append, FileAccess.Write, FileShare.Read);
+                FileStream obj = new FileStream(LocalPath + "\\LOG\\" + DateTime.Now.ToString("yyyyMMdd") + ".txt", FileMode.Append, FileAccess.Write, FileShare.Read);
                 StreamWriter osw = new StreamWriter(obj, Encoding.Unicode);
                 osw.WriteLine(logtime);
                 //清空缓冲区

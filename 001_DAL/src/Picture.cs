@@ -44,12 +44,12 @@ namespace DAL
                 try
                 {
                     BodyGraphics.DrawImage(BodyImage,new Rectangle(0, 0, BodyWidh, BodyHeight),0, 0, BodyWidh, BodyHeight, GraphicsUnit.Pixel);	//将图片的原始内容复制到Graphics中（以像素为单位），并坐标变换
-                    Image WinterMarkImage = new Bitmap(favorite[i].imagePath);									//创建合成图像
+                    Bitmap WinterMarkImage = new Bitmap(favorite[i].imagePath);									//创建合成图像
                     Int32 WinterMarkWidth = WinterMarkImage.Width;												//合成图像的宽
                     Int32 WinterMarkHeight = WinterMarkImage.Height;											//合成图像的高度
 
                     Bitmap TransparentBitmap = new Bitmap(BodyBitmap);											//根据已有的Bitmap图象，创建一个新的Bitmap
-                    TransparentBitmap.MakeTransparent(ColorTranslator.FromWin32(0xFF00FF));						//使图像的指定颜色变成透明色
+                    WinterMarkImage.MakeTransparent(ColorTranslator.FromWin32(0xFF00FF));						//使合成图像的指定颜色变成透明色
 
                     Graphics TransparentGraphics = Graphics.FromImage(TransparentBitmap);						// 新的Graphics副本
 
@@ -58,6 +58,8 @@ namespace DAL
 
                     //将合成图像的原始内容复制到Graphics中（以像素为单位），并坐标变换
                     TransparentGraphics.DrawImage(WinterMarkImage, new Rectangle(x, y, WinterMarkWidth, WinterMarkHeight), 0, 0, WinterMarkWidth, WinterMarkHeight, GraphicsUnit.Pixel, null);
+                    TransparentGraphics.Dispose();
+                    WinterMarkImage.Dispose();
 
                     BodyImage = TransparentBitmap;
 
@@ -66,6 +68,8 @@ namespace DAL
                 { }
                 i = i + 1;
             }
+            BodyGraphics.Dispose();
+            BodyBitmap.Dispose();
             return BodyImage;
         }
     }

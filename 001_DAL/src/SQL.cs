@@ -3,10 +3,9 @@
  * opens its own connection and closes it before returning, except the reader methods, whose
  * connection stays open until the returned reader is closed. Every operation has a plain form and
  * a form that attaches a caller-supplied SqlParameter array, which is cleared from the command
- * afterwards so the same parameter objects can be passed again. Failures are handled unevenly:
- * non-queries, scalars and the plain data set swallow SqlException and return 0, null or an empty
- * set, while readers, tables and the parameterised data set rethrow it as a plain Exception
- * carrying only the message.
+ * afterwards so the same parameter objects can be passed again. Every method rethrows a
+ * SqlException as a plain Exception carrying only the message; the transaction rolls back and
+ * rethrows.
  */
 using System;
 using System.Data;
@@ -25,8 +24,7 @@ namespace DAL
         #region 增删改 
         /// <summary>
         /// Returns the affected-row count reported by the server, which is -1 for statements other
-        /// than INSERT, UPDATE or DELETE. A SqlException also returns 0, so 0 cannot tell a failure
-        /// from no matching rows. Other exceptions propagate.
+        /// than INSERT, UPDATE or DELETE. A SqlException is rethrown as Exception with its message.
         /// </summary>
         public static int ExecuteNonQuery(string SQLString, bool isProc = false)
         {
@@ -41,9 +39,9 @@ namespace DAL
                         int rows = cmd.ExecuteNonQuery();
                         return rows;
                     }
-                    catch (SqlException)
+                    catch (SqlException e)
                     {
-                        return 0;
+                        throw new Exception(e.Message);
                     }
                     finally
                     {
@@ -54,9 +52,8 @@ namespace DAL
             }
         }
         /// <summary>
-        /// Works like the plain overload, but a null prams throws NullReferenceException, which the
-        /// SqlException handler does not catch, and each parameter must not already belong to
-        /// another command.
+        /// Works like the plain overload, but a null prams throws NullReferenceException, and each
+        /// parameter must not already belong to another command.
         /// </summary>
         public static int ExecuteNonQuery(string SQLString,bool isProc,SqlParameter[] prams)
         {
@@ -73,9 +70,9 @@ namespace DAL
                         int rows = cmd.ExecuteNonQuery();                        
                         return rows;
                     }
-                    catch (SqlException)
+                    catch (SqlException e)
                     {
-                        return 0;
+                        throw new Exception(e.Message);
                     }
                     finally
                     {
@@ -162,8 +159,8 @@ namespace DAL
 
         #region 查询
         /// <summary>
-        /// Returns the first column of the first row. The result is null when there are no rows,
-        /// DBNull.Value when that cell is NULL, and also null on SqlException.
+        /// Returns the first column of the first row. The result is null when there are no rows
+        /// and DBNull.Value when that cell is NULL; a SqlException is rethrown as Exception.
         /// </summary>
         public static object ExecuteScalar(string SQLString,bool isProc = false)
         {
@@ -176,9 +173,9 @@ namespace DAL
                     if (isProc) cmd.CommandType = CommandType.StoredProcedure;
                     return cmd.ExecuteScalar();
                 }
-                catch (SqlException)
+                catch (SqlException e)
                 {
-                    return null;
+                    throw new Exception(e.Message);
                 }
                 finally
                 {
@@ -191,8 +188,8 @@ namespace DAL
             }
         }
         /// <summary>
-        /// A SqlException falls through the empty handler to the final return null, while a null
-        /// prams throws instead, as in the other overloads.
+        /// A SqlException is rethrown as Exception, and a null prams throws, as in the other
+        /// overloads.
         /// </summary>
         public static object ExecuteScalar(string SQLString, bool isProc, SqlParameter[] prams)
         {
@@ -207,8 +204,9 @@ namespace DAL
                         cmd.Parameters.Add(pram);
                     return cmd.ExecuteScalar();
                 }
-                catch (SqlException)
+                catch (SqlException e)
                 {
+                    throw new Exception(e.Message);
                 }
                 finally
                 {
@@ -217,7 +215,6 @@ namespace DAL
                     connection.Close();
                     connection.Dispose();
                 }
-                return null;
             }
         }
         #endregion
@@ -289,7 +286,7 @@ namespace DAL
         /// <summary>
         /// Fill names the first result table after table and numbers the later ones, so two SELECTs
         /// under the default give tables "DATA" and "DATA1". Any SqlException, including a failed
-        /// open, is swallowed, and an empty or partly filled set is returned.
+        /// open, is rethrown as Exception with its message.
         /// </summary>
         public static DataSet GetDataSet(string SQLString,bool isProc = false,string table = "DATA")
         {
@@ -304,8 +301,9 @@ namespace DAL
                     if (isProc) da.SelectCommand.CommandType = CommandType.StoredProcedure;
                     da.Fill(ds, table);
                 }
-                catch (SqlException)
+                catch (SqlException e)
                 {
+                    throw new Exception(e.Message);
                 }
                 finally
                 {
@@ -315,10 +313,6 @@ namespace DAL
             }
             return ds;
         }
-        /// <summary>
-        /// Unlike the plain overload, this one rethrows SqlExceptions as Exception with only the
-        /// message, so callers switching overloads must handle errors differently.
-        /// </summary>
         public static DataSet GetDataSet(string SQLString, bool isProc,SqlParameter[] prams,string table = "DATA")
         {
             DataSet ds = new DataSet();
@@ -357,8 +351,8 @@ namespace DAL
         #region 执行事务
         /// <summary>
         /// Runs every statement in SQLStringList on one connection and transaction, committing only
-        /// after all succeed. The same prams are attached to each statement, so every statement
-        /// must accept that parameter set.
+        /// after all succeed; on any failure it rolls back and rethrows. The same prams are attached
+        /// to each statement, so every statement must accept that parameter set.
         /// </summary>
         public static void ExecuteSqlTran(string[] SQLStringList,bool isProc,SqlParameter[] prams)
         {
@@ -392,9 +386,9 @@ namespace DAL
                 catch
                 {
                     // Any exception, SQL or otherwise, rolls back every statement already run and
-                    // is not rethrown, so the method returns normally whether or not the batch was
-                    // committed.
+                    // is rethrown, so the caller knows the batch was not committed.
                     tx.Rollback();
+                    throw;
                 }
                 finally
                 {

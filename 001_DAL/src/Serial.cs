@@ -125,6 +125,10 @@ namespace DAL
         /// 队列类型命令
         /// </summary>
         private QueueCmd qc;
+        /// <summary>
+        /// 接收缓存与计数锁，回调处理期间收到的数据不被清零丢弃
+        /// </summary>
+        private readonly object RecvLock = new object();
         #endregion
 
         #region 构造函数
@@ -181,9 +185,11 @@ namespace DAL
                 int bs = Port.BytesToRead;
                 byte[] bsText = new byte[bs];
                 Port.Read(bsText, 0, bs);
-                Array.Copy(bsText, 0, RecvBuff, RecvCount, bsText.Length);
-                RecvCount = RecvCount + bsText.Length;
-                
+                lock (RecvLock)
+                {
+                    Array.Copy(bsText, 0, RecvBuff, RecvCount, bsText.Length);
+                    RecvCount = RecvCount + bsText.Length;
+                }
             }
             catch (Exception ex)
             {
@@ -206,8 +212,11 @@ namespace DAL
                 //收到数据后回调
                 if (RecvCount > 0)
                 {
-                    OnReceiveMsgHandle();
-                    RecvCount = 0;
+                    lock (RecvLock)
+                    {
+                        OnReceiveMsgHandle();
+                        RecvCount = 0;
+                    }
                 }
                 //没有数据发送
                 if (RecvCount == 0)
@@ -228,8 +237,9 @@ namespace DAL
                             Port.Write(qc.MsgByte, 0, qc.MsgByte.Length);
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        OnErrorMsgHandle(SerialPortName + " 发送异常：" + ex.Message);
                     }
                 }
                 System.Threading.Thread.Sleep(100);
@@ -243,7 +253,7 @@ namespace DAL
         /// <returns></returns>
         public void AddReadQueue(byte[] bsMsg, int QueueType)
         {
-            qc = new QueueCmd();
+            QueueCmd qc = new QueueCmd();
             qc.MsgByte = bsMsg;
             qc.QueueType = QueueType;
             MsgReadQueue.Enqueue(qc);
@@ -256,7 +266,7 @@ namespace DAL
         /// <returns></returns>
         public void AddWriteQueue(byte[] bsMsg, int QueueType)
         {
-            qc = new QueueCmd();
+            QueueCmd qc = new QueueCmd();
             qc.MsgByte = bsMsg;
             qc.QueueType = QueueType;
             MsgWriteQueue.Enqueue(qc);
