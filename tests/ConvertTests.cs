@@ -16,7 +16,7 @@ namespace Tests
             FormHost.Png(Path.Combine(root, "one", "b.png"), 3, 5);
             FormHost.Png(Path.Combine(root, "two", "c.png"), 6, 7);
             Directory.CreateDirectory(output);
-            using (var host = new FormHost("", output))
+            using (var host = new FormHost("", output, "Headers"))
             {
                 host.Drop(host.Form, Path.Combine(root, "one"), Path.Combine(root, "two"));
                 host.Run(() =>
@@ -29,7 +29,7 @@ namespace Tests
                 });
                 host.WaitFor(() => System.IO.File.Exists(Path.Combine(output, "PictureAttribute.h")) && !(bool)host.Field("StartSwitch"));
             }
-            string headers = Path.Combine(output, "HeadFile");
+            string headers = Path.Combine(output, "Headers");
             Assert.Equal(new[] { "a.h", "b.h", "c.h" }, Directory.GetFiles(headers).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Contains("format RGB565, compression RLE", System.IO.File.ReadAllText(Path.Combine(headers, "b.h")));
             Assert.Contains("format RGB888, compression RLA", System.IO.File.ReadAllText(Path.Combine(headers, "c.h")));
@@ -44,6 +44,18 @@ namespace Tests
             Assert.Equal(new[] { "{2,    4}", "{5,    3}", "{7,    6}" },
                 Regex.Matches(attributes.Substring(attributes.IndexOf("1AutoCreate")), @"\{\d+,\s+\d+\}").Cast<Match>().Select(m => m.Value));
             Assert.True(attributes.IndexOf("{7,    6}") < attributes.IndexOf("AutoCreate Code End"));
+
+            // One image gives a one-line image_address.h.
+            FormHost.Png(Path.Combine(root, "single", "d.png"), 2, 2);
+            output = Path.Combine(root, "out1");
+            Directory.CreateDirectory(output);
+            using (var host = new FormHost("", output))
+            {
+                host.Drop(host.Form, Path.Combine(root, "single"));
+                host.Run(() => host.Control<Button>("btnSwitch").PerformClick());
+                host.WaitFor(() => System.IO.File.Exists(Path.Combine(output, "PictureAttribute.h")) && !(bool)host.Field("StartSwitch"));
+            }
+            Assert.Equal(new[] { ",{0x00000000,{", "2, 2,", "}}" }, Lines(output, "Merge.h"));
         }
 
         static string[] Lines(string folder, string file)

@@ -17,11 +17,11 @@ namespace Tests
         public SwitchBMP.SwitchBMP Form { get; private set; }
         readonly Thread ui;
 
-        public FormHost(string toolsFile, string saveDirectory)
+        public FormHost(string toolsFile, string saveDirectory, string headFile = "HeadFile")
         {
             Environment.CurrentDirectory = NewDir();
             System.IO.File.WriteAllText("Config.XML", "<Config><ToolsFile>" + toolsFile + "</ToolsFile><SaveDirectory>" + saveDirectory
-                + "</SaveDirectory><HeadFile>HeadFile</HeadFile><ParamFo>RGB565,ARGB4444,ARGB1555,RGB888,ARGB8888</ParamFo></Config>");
+                + "</SaveDirectory><HeadFile>" + headFile + "</HeadFile><ParamFo>RGB565,ARGB4444,ARGB1555,RGB888,ARGB8888</ParamFo></Config>");
             var ready = new ManualResetEvent(false);
             ui = new Thread(() =>
             {

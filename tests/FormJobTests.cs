@@ -11,7 +11,7 @@ namespace Tests
     {
         static string TodaysLog()
         {
-            string file = Path.Combine(FormHost.StartupPath, "LOG", DateTime.Now.Year.ToString() + DateTime.Now.Month + DateTime.Now.Day + ".txt");
+            string file = Path.Combine(FormHost.StartupPath, "LOG", DateTime.Now.ToString("yyyyMMdd") + ".txt");
             return System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file, Encoding.Unicode) : "";
         }
 
@@ -160,6 +160,36 @@ namespace Tests
             string[] c = System.IO.File.ReadAllLines(Path.Combine(root, "images.C"));
             Assert.Equal(new[] { "{", "{ /*PIC_X10_Y20_A*/10,20,(0x1000+0x80000000 )},", "{ /*LOGO*/30,40,(0x2000+0x80000000 )},",
                 "{/*ICON*/ 0,0,(0x3000+0x80000000 )},", "{/*BG*/ 0,0,(0x4000+0x80000000 )},", "};" }, c.Skip(6).Take(6));
+
+            // Without the templates the menu only says so.
+            string templates = Path.Combine(FormHost.StartupPath, "Template");
+            Directory.Move(templates, templates + ".off");
+            try
+            {
+                System.IO.File.Delete(Path.Combine(root, "images.h"));
+                using (var host = new FormHost("", ""))
+                {
+                    host.Drop(host.Form, root);
+                    host.Menu("MenuLocal");
+                }
+                Assert.False(System.IO.File.Exists(Path.Combine(root, "images.h")));
+            }
+            finally
+            {
+                Directory.Move(templates + ".off", templates);
+            }
+        }
+
+        [Fact]
+        public void SearchObjectTurnsLineCommentsIntoBlockCommentsInEveryFolder()
+        {
+            string root = FormHost.NewDir();
+            Directory.CreateDirectory(Path.Combine(root, "sub"));
+            System.IO.File.WriteAllText(Path.Combine(root, "top.c"), "int a; // top\r\n");
+            System.IO.File.WriteAllText(Path.Combine(root, "sub", "leaf.h"), "int b; // leaf\r\n");
+            typeof(SwitchBMP.SwitchBMP).Assembly.GetType("SwitchBMP.SearchObject").GetMethod("SearchDir").Invoke(null, new object[] { root });
+            Assert.Equal("int a; /* top*/", System.IO.File.ReadAllLines(Path.Combine(root, "top.c"))[0]);
+            Assert.Equal("int b; /* leaf*/", System.IO.File.ReadAllLines(Path.Combine(root, "sub", "leaf.h"))[0]);
         }
 
         [Fact]

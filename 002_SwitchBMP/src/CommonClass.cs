@@ -25,9 +25,11 @@ namespace SwitchBMP
                 {
                     // The image is read while the stream is still open, because Image.FromStream
                     // needs the stream alive.
-                    System.Drawing.Image img = System.Drawing.Image.FromStream(fs);
-                    Width = img.Width;
-                    Height = img.Height;
+                    using (System.Drawing.Image img = System.Drawing.Image.FromStream(fs))
+                    {
+                        Width = img.Width;
+                        Height = img.Height;
+                    }
                 }
             }
             catch
@@ -64,8 +66,8 @@ namespace SwitchBMP
         /// </summary>
         public static void FileToList(out  List<string> Result, string FilePath)
         {
-            // An empty file gives one null entry, because the first ReadLine result is added even
-            // at end of stream.
+            // An empty file gives an empty list: the last ReadLine result is added only when it is
+            // a line.
             Result = new List<string>();
             using (System.IO.FileStream fs = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
             {
@@ -77,7 +79,7 @@ namespace SwitchBMP
                         Result.Add(temp);
                         temp = sw.ReadLine();
                     }
-                    Result.Add(temp);
+                    if (temp != null) Result.Add(temp);
                 }
             }
         }

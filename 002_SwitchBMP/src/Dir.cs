@@ -60,10 +60,10 @@ namespace SwitchBMP
             System.IO.FileInfo[] objFileInfos = objRootDir.GetFiles("*.*");
             foreach (System.IO.FileInfo objFileInfo in objFileInfos)
             {
-                if(ExtName==".PNG")
+                if(ExtName==".PNG" && objFileInfo.Name.ToUpper().EndsWith(ExtName))
                 {
-                    // For ".PNG" every file is taken with no extension check; the last four
-                    // characters are cut and spaces removed, so "a b.png" gives "ab".
+                    // For ".PNG" only PNG files are taken, whatever the case of the extension; the
+                    // last four characters are cut and spaces removed, so "a b.png" gives "ab".
                     FileNameList.Add(objFileInfo.Name.Remove(objFileInfo.Name.Length - 4, 4).Replace(" ", ""));
                     FullfileList.Add(objFileInfo.FullName);
                 }

@@ -48,8 +48,7 @@ namespace SwitchBMP
         }
 
         /// <summary>
-        /// One file per day; month and day are not zero-padded, so 2023-1-11 and 2023-11-1 both
-        /// give "2023111.txt".
+        /// One file per day, named by the zero-padded date, for example "20230111.txt".
         /// </summary>
         public static void WriteLog(string log)
         {
@@ -61,7 +60,7 @@ namespace SwitchBMP
                 {
                     System.IO.Directory.CreateDirectory(LocalPath + "\\LOG");
                 }
-                FileStream fsWrite = new FileStream(LocalPath + "\\LOG\\" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + ".txt", FileMode.Append, FileAccess.Write, FileShare.Read);
+                FileStream fsWrite = new FileStream(LocalPath + "\\LOG\\" + DateTime.Now.ToString("yyyyMMdd") + ".txt", FileMode.Append, FileAccess.Write, FileShare.Read);
                 StreamWriter swWrite = new StreamWriter(fsWrite, Encoding.Unicode);
                 swWrite.WriteLine(time);//写内容
                 swWrite.Flush();

@@ -8,8 +8,7 @@ namespace SwitchBMP
     {
         public static List<CountObject> ListObject = new List<CountObject>();
         /// <summary>
-        /// Only leaf folders are scanned; files sitting in a folder that also has subfolders are
-        /// never touched.
+        /// Every folder of the tree is scanned, leaf or not.
         /// </summary>
         public static void SearchDir(string FilePath)
         {
@@ -21,6 +20,7 @@ namespace SwitchBMP
             }
             else
             {
+                SearchFile(FilePath);
                 foreach (System.IO.DirectoryInfo objDirectoryInfo in subDirs)
                 {
                     SearchDir(objDirectoryInfo.FullName);
@@ -61,7 +61,8 @@ namespace SwitchBMP
                     bool IsBlockComment = false;
                     while (true)
                     {
-                        if (LineValue.IndexOf("/*") > -1)
+                        // A "/*" inside a line comment does not open a block comment.
+                        if (LineValue.IndexOf("/*") > -1 && (LineValue.IndexOf("//") < 0 || LineValue.IndexOf("/*") < LineValue.IndexOf("//")))
                         {
                             IsBlockComment = true;
                         }

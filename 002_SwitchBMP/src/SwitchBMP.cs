@@ -302,7 +302,7 @@ namespace SwitchBMP
                                     p.StartInfo.UseShellExecute = false;      //不使用shell启动
                                     p.StartInfo.RedirectStandardInput = true; //重定向标准输入字符串
                                     p.StartInfo.RedirectStandardOutput = true;//重定向标准输出字符串
-                                    p.StartInfo.RedirectStandardError = true; //重定向标准错误字符串。
+                                    p.StartInfo.RedirectStandardError = false; //不重定向标准错误，无人读取的管道写满会卡住子进程
                                     p.StartInfo.CreateNoWindow = true;        //不显示cmd.exe的小黑窗
                                     p.Start();
 
@@ -349,7 +349,7 @@ namespace SwitchBMP
                         proc.StartInfo.UseShellExecute = false;      //不使用shell启动
                         proc.StartInfo.RedirectStandardInput = true; //重定向标准输入字符串
                         proc.StartInfo.RedirectStandardOutput = true;//重定向标准输出字符串
-                        proc.StartInfo.RedirectStandardError = true; //重定向标准错误字符串。
+                        proc.StartInfo.RedirectStandardError = false; //不重定向标准错误，无人读取的管道写满会卡住子进程
                         proc.StartInfo.CreateNoWindow = true;        //不显示cmd.exe的小黑窗
                         proc.Start();
                         string output2 = proc.StandardOutput.ReadToEnd();
@@ -371,7 +371,7 @@ namespace SwitchBMP
                         proc.StartInfo.UseShellExecute = false;      //不使用shell启动
                         proc.StartInfo.RedirectStandardInput = true; //重定向标准输入字符串
                         proc.StartInfo.RedirectStandardOutput = true;//重定向标准输出字符串
-                        proc.StartInfo.RedirectStandardError = true; //重定向标准错误字符串。
+                        proc.StartInfo.RedirectStandardError = false; //不重定向标准错误，无人读取的管道写满会卡住子进程
                         proc.StartInfo.CreateNoWindow = true;        //不显示cmd.exe的小黑窗
                         proc.Start();
                         string output3 = proc.StandardOutput.ReadToEnd();
@@ -470,14 +470,14 @@ namespace SwitchBMP
             using (StreamReader sr = new StreamReader(FileSystem, Encoding.Default))
             {
                 // The last line is added after the loop because the do/while stops as soon as
-                // EndOfStream is true, before that line is stored.
+                // EndOfStream is true, before that line is stored; a one-line file has none left.
                 string strLine = sr.ReadLine();
                 do
                 {
                     if (strLine.StartsWith("")) templist.Add(strLine);
                     strLine = sr.ReadLine();
                 } while (!sr.EndOfStream);
-                templist.Add(strLine); //加入最后一个判断
+                if (strLine != null) templist.Add(strLine); //加入最后一个判断
             }
             #endregion
             #region 处理地图和界面地址
@@ -498,7 +498,7 @@ namespace SwitchBMP
                     strIndex = arr[0] + " " + arr[1] + " " + sbIndexNum.ToString();
                     sbIndexNum++;
                     sbIndexList.AppendLine(strIndex);
-                    FileSystem = new FileStream(textSaveDir.Text + "\\HeadFile\\" + arr[1] + ".h", FileMode.Open, FileAccess.Read);
+                    FileSystem = new FileStream(textSaveDir.Text + HeadFile + "\\" + arr[1] + ".h", FileMode.Open, FileAccess.Read);
                     using (StreamReader sr = new StreamReader(FileSystem, Encoding.Default))
                     {
                         string strLine = sr.ReadLine();
@@ -924,7 +924,7 @@ namespace SwitchBMP
                             }
                             catch
                             {
-
+                                Log.WriteLog(l1[i] + " 格式解析错误");
                             }
                             #endregion
                         }
@@ -962,6 +962,7 @@ namespace SwitchBMP
                 else
                 {
                     MessageBox.Show("模板文件不存在，请更新 images.h 和 images.c");
+                    return;
                 }
 
                 // Entries are inserted into the templates from line 28 of images.h and line 7 of
@@ -1050,62 +1051,64 @@ namespace SwitchBMP
                 {
                     DAL.File.FileToList(out l, localFile);
                     // The first 32 bytes of PicData.bin are skipped before any image data.
-                    BinaryReader objBinRead = new BinaryReader(new FileStream(PicFile, FileMode.Open));
-                    objBinRead.ReadBytes(32);
-					for (int i = 0; i < l.Count; i++)
+                    using (BinaryReader objBinRead = new BinaryReader(new FileStream(PicFile, FileMode.Open)))
                     {
-                        int PicStart = 0;
-                        int PicEnd = 0;
-                        if (l[i].StartsWith("#define"))
+                        objBinRead.ReadBytes(32);
+                        for (int i = 0; i < l.Count; i++)
                         {
-                            if (i < l.Count - 1)
+                            int PicStart = 0;
+                            int PicEnd = 0;
+                            if (l[i].StartsWith("#define"))
                             {
-                                string[] sAry = l[i].Split(' ');
-                                string[] sAryEnd = l[i + 1].Split(' ');
-                                // Each image's length is the next #define value minus its own
-                                // value, both read as hexadecimal. 0x100 followed by 0x180 gives
-                                // 128 bytes. The data is read in file order, so the defines must
-                                // be ascending and contiguous.
-                                PicStart = Int32.Parse(sAry[2].ToUpper().Replace("0X", ""), System.Globalization.NumberStyles.HexNumber);
-                                PicEnd = Int32.Parse(sAryEnd[2].ToUpper().Replace("0X", ""), System.Globalization.NumberStyles.HexNumber);
-
-                            }
-                            else
-                            {
-                                string[] sAry = l[i].Split(' ');
-                                PicStart = Int32.Parse(sAry[2].ToUpper().Replace("0X", ""), System.Globalization.NumberStyles.HexNumber);
-                                PicEnd = 0;
-                            }
-                            byte[] bytePic;
-                            // The last define has no successor, so up to 10240 bytes are read for
-                            // it. ReadBytes returns fewer bytes at end of file.
-                            if (PicEnd == 0)
-                            {
-                                bytePic = objBinRead.ReadBytes(10240);
-                            }
-                            else
-                            {
-                                bytePic = objBinRead.ReadBytes( PicEnd - PicStart);
-                            }
-                            l2.Add("unsigned char "+l[i].Split(' ')[1] + "[" + bytePic.Length.ToString() +"] = {");
-                            string strC = "     ";
-                            for (int ii = 0;ii< bytePic.Length;ii++)
-                            {
-                                strC += "0x"+bytePic[ii].ToString("X2") + ", ";
-                                // Output is wrapped at 16 bytes per line; any shorter remainder is
-                                // flushed together with the closing brace.
-                                if ((ii + 1) % 16 == 0)
+                                if (i < l.Count - 1)
                                 {
-                                    l2.Add(strC);
-                                    strC = "     ";
+                                    string[] sAry = l[i].Split(' ');
+                                    string[] sAryEnd = l[i + 1].Split(' ');
+                                    // Each image's length is the next #define value minus its own
+                                    // value, both read as hexadecimal. 0x100 followed by 0x180 gives
+                                    // 128 bytes. The data is read in file order, so the defines must
+                                    // be ascending and contiguous.
+                                    PicStart = Int32.Parse(sAry[2].ToUpper().Replace("0X", ""), System.Globalization.NumberStyles.HexNumber);
+                                    PicEnd = Int32.Parse(sAryEnd[2].ToUpper().Replace("0X", ""), System.Globalization.NumberStyles.HexNumber);
+
                                 }
-                            }
-                            strC = strC + "};\r\n\r\n";
-                            l2.Add(strC);
+                                else
+                                {
+                                    string[] sAry = l[i].Split(' ');
+                                    PicStart = Int32.Parse(sAry[2].ToUpper().Replace("0X", ""), System.Globalization.NumberStyles.HexNumber);
+                                    PicEnd = 0;
+                                }
+                                byte[] bytePic;
+                                // The last define has no successor, so up to 10240 bytes are read for
+                                // it. ReadBytes returns fewer bytes at end of file.
+                                if (PicEnd == 0)
+                                {
+                                    bytePic = objBinRead.ReadBytes(10240);
+                                }
+                                else
+                                {
+                                    bytePic = objBinRead.ReadBytes( PicEnd - PicStart);
+                                }
+                                l2.Add("unsigned char "+l[i].Split(' ')[1] + "[" + bytePic.Length.ToString() +"] = {");
+                                string strC = "     ";
+                                for (int ii = 0;ii< bytePic.Length;ii++)
+                                {
+                                    strC += "0x"+bytePic[ii].ToString("X2") + ", ";
+                                    // Output is wrapped at 16 bytes per line; any shorter remainder is
+                                    // flushed together with the closing brace.
+                                    if ((ii + 1) % 16 == 0)
+                                    {
+                                        l2.Add(strC);
+                                        strC = "     ";
+                                    }
+                                }
+                                strC = strC + "};\r\n\r\n";
+                                l2.Add(strC);
                             
+                            }
                         }
+                        objBinRead.Close();
                     }
-                    objBinRead.Close();
                     DAL.File.ListToFile(l2,ListDir[0] +"\\images.h");
                     MessageBox.Show("转换完毕！");
                 }
