@@ -74,7 +74,7 @@ namespace Tests
             using (var host = new FormHost("", ""))
             {
                 host.Drop(host.Form, root);
-                host.Run(() => host.Control<Button>("button1").PerformClick());
+                host.Run(() => host.Control<Button>("btnCheck").PerformClick());
             }
             string log = TodaysLog();
             Assert.Contains(Path.Combine(root, "wide.png") + "  宽：3  高：4", log);

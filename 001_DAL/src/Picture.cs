@@ -28,10 +28,10 @@ namespace DAL
         /// <returns></returns>
         public static Image generateWinterMark(Image BodyImage,favoriteImage[] favorite)
         {
-            Int32 BodyWidh = BodyImage.Width;									//底图的宽度
+            Int32 BodyWidth = BodyImage.Width;									//底图的宽度
             Int32 BodyHeight = BodyImage.Height;							    //底图的高度
 
-            Bitmap BodyBitmap = new Bitmap(BodyWidh, BodyHeight, PixelFormat.Format24bppRgb);
+            Bitmap BodyBitmap = new Bitmap(BodyWidth, BodyHeight, PixelFormat.Format24bppRgb);
             //将位图的分辨率设置为与图片的分辨率一致
             BodyBitmap.SetResolution(BodyImage.HorizontalResolution, BodyImage.VerticalResolution);
             Graphics BodyGraphics = Graphics.FromImage(BodyBitmap);		    //生成底图内容的Graphics副本
@@ -43,7 +43,7 @@ namespace DAL
             {
                 try
                 {
-                    BodyGraphics.DrawImage(BodyImage,new Rectangle(0, 0, BodyWidh, BodyHeight),0, 0, BodyWidh, BodyHeight, GraphicsUnit.Pixel);	//将图片的原始内容复制到Graphics中（以像素为单位），并坐标变换
+                    BodyGraphics.DrawImage(BodyImage,new Rectangle(0, 0, BodyWidth, BodyHeight),0, 0, BodyWidth, BodyHeight, GraphicsUnit.Pixel);	//将图片的原始内容复制到Graphics中（以像素为单位），并坐标变换
                     Bitmap WinterMarkImage = new Bitmap(favorite[i].imagePath);									//创建合成图像
                     Int32 WinterMarkWidth = WinterMarkImage.Width;												//合成图像的宽
                     Int32 WinterMarkHeight = WinterMarkImage.Height;											//合成图像的高度

@@ -71,13 +71,13 @@ namespace SwitchBMP
             Result = new List<string>();
             using (System.IO.FileStream fs = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
             {
-                using (StreamReader sw = new StreamReader(fs, Encoding.Default))
+                using (StreamReader sr = new StreamReader(fs, Encoding.Default))
                 {
-                    string temp = sw.ReadLine();
-                    while (!sw.EndOfStream)
+                    string temp = sr.ReadLine();
+                    while (!sr.EndOfStream)
                     {
                         Result.Add(temp);
-                        temp = sw.ReadLine();
+                        temp = sr.ReadLine();
                     }
                     if (temp != null) Result.Add(temp);
                 }

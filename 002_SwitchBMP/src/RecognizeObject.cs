@@ -50,9 +50,9 @@ namespace SwitchBMP
             using (System.IO.FileStream fs = new System.IO.FileStream(FileName, System.IO.FileMode.Open,
                    System.IO.FileAccess.Read))
             {
-                using (System.IO.StreamReader sw = new System.IO.StreamReader(fs, Encoding.Default))
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(fs, Encoding.Default))
                 {
-                    string LineValue = sw.ReadLine();
+                    string LineValue = sr.ReadLine();
                     // An empty file returns here before the delete below, so it is left as it is.
                     if (LineValue == null)
                     {
@@ -87,11 +87,11 @@ namespace SwitchBMP
                         sb.AppendLine(LineValue);
                         // Checking EndOfStream after appending, rather than reading until null,
                         // keeps the last line while no trailing empty line is added.
-                        if (sw.EndOfStream)
+                        if (sr.EndOfStream)
                         {
                             break;
                         }
-                        LineValue = sw.ReadLine();
+                        LineValue = sr.ReadLine();
                     }
                 }
             }

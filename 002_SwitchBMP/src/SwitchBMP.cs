@@ -17,7 +17,7 @@ namespace SwitchBMP
         int ShiftX = 600;
         int ShiftX1 = 150;
         List<string> ListDir = new List<string>();
-        bool isExit = false;
+        bool isExist = false;
         bool StartSwitch = false;
         string ParamFo = "";
         List<string> ListModel = new List<string>();
@@ -40,42 +40,42 @@ namespace SwitchBMP
         /// <summary>
         /// Adds one row per dropped folder that is not already listed: a label, a path box, a
         /// format combo and a compression combo. The names carry DirIndex so that btnSwitch_Click
-        /// and btmClear_Click can find the controls again.
+        /// and btnClear_Click can find the controls again.
         /// </summary>
         private void SwitchBMP_DragDrop(object sender, DragEventArgs e)
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                string[] srt = (string[])e.Data.GetData(DataFormats.FileDrop);
-                for (int i = 0; i < srt.Length; i++)
+                string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
+                for (int i = 0; i < paths.Length; i++)
                 {
                     // Dropped files are ignored; only directories become rows.
-                    if (Directory.Exists(srt[i]))//只添加目录 
+                    if (Directory.Exists(paths[i]))//只添加目录 
                     {
-                        isExit = false;
+                        isExist = false;
                         for (int j = 0; j < ListDir.Count; j++)
                         {
-                            if (ListDir[j] == srt[i])
+                            if (ListDir[j] == paths[i])
                             {
-                                isExit = true;
+                                isExist = true;
                                 break;
                             }
                         }
-                        if (isExit)
+                        if (isExist)
                         {
                             continue;
                         }
-                        Label label1 = new Label();
-                        label1.Location = new System.Drawing.Point(DirX, DirY);
-                        label1.Width = 75;
-                        label1.Name = "BMPDIR" + DirIndex.ToString();
-                        label1.Text = "图片目录：";
-                        ListDir.Add(srt[i]);
-                        this.Controls.Add(label1);
+                        Label labelDir = new Label();
+                        labelDir.Location = new System.Drawing.Point(DirX, DirY);
+                        labelDir.Width = 75;
+                        labelDir.Name = "BMPDIR" + DirIndex.ToString();
+                        labelDir.Text = "图片目录：";
+                        ListDir.Add(paths[i]);
+                        this.Controls.Add(labelDir);
                         TextBox t = new TextBox();
                         t.Width = 500;
                         t.Name = "BMPTXT" + DirIndex.ToString();
-                        t.Text = srt[i];
+                        t.Text = paths[i];
                         t.Location = new System.Drawing.Point(DirX + 80, DirY);
                         this.Controls.Add(t);
                         ComboBox combo1 = new ComboBox();
@@ -143,10 +143,10 @@ namespace SwitchBMP
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                string[] srt = (string[])e.Data.GetData(DataFormats.FileDrop);
-                if (srt.Length > 0)
+                string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
+                if (paths.Length > 0)
                 {
-                    label1.Text = "输出文件目录 ：" + srt[0];
+                    label1.Text = "输出文件目录 ：" + paths[0];
                 }
             }
         }
@@ -266,26 +266,26 @@ namespace SwitchBMP
                             // REPLACEDIR and REPLACENAME are placeholders that are replaced per
                             // file below. Each image gets its own header named after the file
                             // inside the HeadFile subfolder.
-                            string paramFinaly = "\"REPLACEDIR\" -o\"" + CommonClass.SavePath + HeadFile + "\\REPLACENAME.h\"";
-                            paramFinaly = paramFinaly + " -n\"REPLACENAME\"   -fo" + ListModel[i];
+                            string paramTemplate = "\"REPLACEDIR\" -o\"" + CommonClass.SavePath + HeadFile + "\\REPLACENAME.h\"";
+                            paramTemplate = paramTemplate + " -n\"REPLACENAME\"   -fo" + ListModel[i];
                             if (ListComp[i] != "" && ListComp[i].Trim() != "无")
                             {
-                                paramFinaly += " -c" + ListComp[i];
+                                paramTemplate += " -c" + ListComp[i];
                             }
 
                             list.Clear();
                             for (int j = 0; j < Dir.FileNameList.Count; j++)
                             {
-                                string fileFulleName = Dir.FullfileList[j];
+                                string fileFullName = Dir.FullfileList[j];
 
                                 int x = 0, y = 0;
-                                CommonClass.GetXY(fileFulleName, out x, out y);
+                                CommonClass.GetXY(fileFullName, out x, out y);
                                 // Each index entry is written as {height, width} with the file
                                 // name as a C comment, in the same order the converter is called.
                                 StrIndex.AppendLine("   {" + y.ToString() + ",    " + x.ToString() + "},    /*" + Dir.FileNameList[j] + "*/");
-                                string finalyParam = paramFinaly.Replace("REPLACENAME", Dir.FileNameList[j]).Replace("REPLACEDIR", Dir.FullfileList[j]);
-                                list.Add(finalyParam);
-                                Log.WriteLog(finalyParam);
+                                string finalParam = paramTemplate.Replace("REPLACENAME", Dir.FileNameList[j]).Replace("REPLACEDIR", Dir.FullfileList[j]);
+                                list.Add(finalParam);
+                                Log.WriteLog(finalParam);
                             }
 
                             #region 调用process
@@ -484,7 +484,7 @@ namespace SwitchBMP
             int sbIndexNum = 0;
             for (int i = 0; i < templist.Count; i++)
             {
-                bool boolExit = false;
+                bool inDataBlock = false;
                 if (templist[i].StartsWith("#define"))
                 {
                     // The address is kept as the original expression plus 0x40000000. For "#define
@@ -511,7 +511,7 @@ namespace SwitchBMP
                             {
                                 sb.AppendLine(",{" + arr[2] + ",{");
                                 strLine = sr.ReadLine();
-                                boolExit = true;
+                                inDataBlock = true;
                                 continue;
                             }
                             else if (strLine.Trim().StartsWith("/* color / index data */"))
@@ -519,7 +519,7 @@ namespace SwitchBMP
                                 sb.AppendLine("}}");
                                 break;
                             }
-                            if (boolExit)
+                            if (inDataBlock)
                             {
                                 sb.AppendLine(strLine);
                             }
@@ -561,7 +561,7 @@ namespace SwitchBMP
         /// Removes every dynamic row created by drops, using the indices 0 to DirIndex-1 that were
         /// used in their names, then resets the counters. New rows start again at the first row's DirY 140.
         /// </summary>
-        private void btmClear_Click(object sender, EventArgs e)
+        private void btnClear_Click(object sender, EventArgs e)
         {
             DirY = 140;
             for (int i = 0; i < DirIndex; i++)
@@ -602,10 +602,10 @@ namespace SwitchBMP
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                string[] srt = (string[])e.Data.GetData(DataFormats.FileDrop);
-                if (srt.Length > 0)
+                string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
+                if (paths.Length > 0)
                 {
-                    textSaveDir.Text = srt[0];
+                    textSaveDir.Text = paths[0];
                     // Trailing and leading backslashes are removed because HeadFile and every file
                     // name are appended starting with their own backslash.
                     textSaveDir.Text = textSaveDir.Text.Trim('\\');
@@ -631,10 +631,10 @@ namespace SwitchBMP
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                string[] srt = (string[])e.Data.GetData(DataFormats.FileDrop);
-                if (srt.Length > 0)
+                string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
+                if (paths.Length > 0)
                 {
-                    textToolsFile.Text = srt[0];
+                    textToolsFile.Text = paths[0];
                     XMLClass.WriteXML("ToolsFile", textToolsFile.Text);
                 }
             }
@@ -665,7 +665,7 @@ namespace SwitchBMP
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnCheck_Click(object sender, EventArgs e)
         {
             for (int i = 0; i < ListDir.Count; i++)
             {
@@ -673,10 +673,10 @@ namespace SwitchBMP
                 Dir.SearchFile(ListDir[i], ".PNG");
                 for (int j = 0; j < Dir.FileNameList.Count; j++)
                 {
-                    string fileFulleName = Dir.FullfileList[j];
+                    string fileFullName = Dir.FullfileList[j];
                     int x = 0, y = 0;
-                    CommonClass.GetXY(fileFulleName, out x, out y);
-                    string strX = fileFulleName + "  宽：" + x.ToString() + "  高：" + y.ToString();
+                    CommonClass.GetXY(fileFullName, out x, out y);
+                    string strX = fileFullName + "  宽：" + x.ToString() + "  高：" + y.ToString();
                     // Only images with an odd width or height are written to the log.
                     if (x % 2 == 1 || y % 2 == 1)
                     {
