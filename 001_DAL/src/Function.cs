@@ -3,9 +3,6 @@
  * and byte arrays, two hex digits per byte.
  */
 using System;
-using System.Linq;
-using System.Xml.Serialization;
-using System.Data.SqlClient;
 
 namespace DAL
 {

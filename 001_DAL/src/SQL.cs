@@ -36,8 +36,7 @@ namespace DAL
                     {
                         if (isProc) cmd.CommandType = CommandType.StoredProcedure;
                         if (connection.State.Equals(ConnectionState.Closed)) connection.Open();
-                        int rows = cmd.ExecuteNonQuery();
-                        return rows;
+                        return cmd.ExecuteNonQuery();
                     }
                     catch (SqlException e)
                     {
@@ -67,8 +66,7 @@ namespace DAL
                         foreach (SqlParameter pram in prams)
                             cmd.Parameters.Add(pram);
                         if (connection.State.Equals(ConnectionState.Closed)) connection.Open();
-                        int rows = cmd.ExecuteNonQuery();                        
-                        return rows;
+                        return cmd.ExecuteNonQuery();
                     }
                     catch (SqlException e)
                     {
@@ -97,15 +95,13 @@ namespace DAL
         public static SqlDataReader ExecuteReader(string SQLString,bool isProc = false)
         {
             SqlConnection connection = new SqlConnection(ConnStr);
-            SqlDataReader dr = null;
             using (SqlCommand cmd = new SqlCommand(SQLString, connection))
             {
                 try
                 {
                     if (connection.State.Equals(ConnectionState.Closed)) connection.Open();
                     if (isProc) cmd.CommandType = CommandType.StoredProcedure;
-                    dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                    return dr;
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 }
                 catch (SqlException e)
                 {
@@ -128,7 +124,6 @@ namespace DAL
         public static SqlDataReader ExecuteReader(string SQLString,bool isProc, SqlParameter[] prams)
         {
             SqlConnection connection = new SqlConnection(ConnStr);
-            SqlDataReader dr = null;
             using (SqlCommand cmd = new SqlCommand(SQLString, connection))
             {
                 try
@@ -137,8 +132,7 @@ namespace DAL
                     if (isProc) cmd.CommandType = CommandType.StoredProcedure;
                     foreach (SqlParameter pram in prams)
                         cmd.Parameters.Add(pram);
-                    dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                    return dr;
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 }
                 catch (SqlException e)
                 {

@@ -493,9 +493,8 @@ namespace SwitchBMP
                     // This expects single-space separation: arr[1] is the image name and arr[2] is
                     // its value. The name also picks the header file to read.
                     string[] arr = templist[i].Split(' ');
-                    string strIndex = "";
                     // Indices follow the order of the #define lines, starting at 0.
-                    strIndex = arr[0] + " " + arr[1] + " " + sbIndexNum.ToString();
+                    string strIndex = arr[0] + " " + arr[1] + " " + sbIndexNum.ToString();
                     sbIndexNum++;
                     sbIndexList.AppendLine(strIndex);
                     FileSystem = new FileStream(textSaveDir.Text + HeadFile + "\\" + arr[1] + ".h", FileMode.Open, FileAccess.Read);
@@ -766,9 +765,8 @@ namespace SwitchBMP
                 else
                 {
                     DAL.File.FileToList(out l, imagesFile);
-                    foreach (string s in l)
+                    foreach (string text in l)
                     {
-                        string text = s;
                         iLineIndex++;
                         // A line containing " X" is treated as an image definition; its name is
                         // the text before that marker. Names are stored with a trailing comma so
@@ -820,9 +818,8 @@ namespace SwitchBMP
                 {
                     l2.Clear();
                     DAL.File.FileToList(out l, FileC);
-                    foreach (string s in l)
+                    foreach (string text in l)
                     {
-                        string text = s;
                         int offset = text.IndexOf(".bin");
                         if (offset > 0)
                         {
@@ -952,7 +949,6 @@ namespace SwitchBMP
                 List<string> l2 = new List<string>();
                 List<string> l3 = new List<string>();
                 string localFile = ListDir[0] + "\\PicIndex.h";
-                int index = 0;
                 if (System.IO.File.Exists(Application.StartupPath + "\\Template\\images.h")
                     && System.IO.File.Exists(Application.StartupPath + "\\Template\\images.c"))
                 {
