@@ -14,17 +14,10 @@ namespace SwitchBMP
         {
             System.IO.DirectoryInfo objRootDir = new System.IO.DirectoryInfo(FilePath);
             System.IO.DirectoryInfo[] subDirs = objRootDir.GetDirectories();
-            if (subDirs.Length == 0)
+            SearchFile(FilePath);
+            foreach (System.IO.DirectoryInfo objDirectoryInfo in subDirs)
             {
-                SearchFile(FilePath);
-            }
-            else
-            {
-                SearchFile(FilePath);
-                foreach (System.IO.DirectoryInfo objDirectoryInfo in subDirs)
-                {
-                    SearchDir(objDirectoryInfo.FullName);
-                }
+                SearchDir(objDirectoryInfo.FullName);
             }
         }
 

@@ -1103,7 +1103,6 @@ namespace SwitchBMP
                             
                             }
                         }
-                        objBinRead.Close();
                     }
                     DAL.File.ListToFile(l2,ListDir[0] +"\\images.h");
                     MessageBox.Show("转换完毕！");
